@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class MoverButCapsule : WitchMover {
+
+
+	public Transform worldUp ;
+
+	public Transform WorldCenter ;
+
+	Quaternion getCapsuleRot () {
+		var dir =(transform.position - WorldCenter.position) ;
+		dir.x = 0 ;
+		var targDir = dir.normalized;
+		var targetrot = Quaternion.LookRotation (worldUp.forward,targDir );
+		return targetrot ;
+	}
+
+	/// <summary>
+	/// Maps input axes onto worldUp's axes. Input (1,0,0) becomes worldUp.right.
+	/// </summary>
+	public override void DoMove (Vector3 curDir) {
+		curDir = worldUp.up * curDir.y +
+			worldUp.right * curDir.x +
+			worldUp.forward * curDir.z ;
+		base.DoMove (curDir);
+	}
+}

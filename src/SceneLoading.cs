@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class SceneLoading : MonoBehaviour {
+}
