@@ -48,6 +48,14 @@ public class CharacterBrain : TransformableObject
     private SpeechBubble currentBubble;
     Coroutine casual;
 
+    // A character's forms are CharacterNodes.
+    new List<CharacterNode> currentObjects => base.currentObjects.ConvertAll(node => node as CharacterNode);
+
+    public Animator activeAnim()
+    {
+        return currentObjects[id].refAnim;
+    }
+
     /// <summary>
     /// Registered in a static list that nothing here ever removes from, so destroyed brains stay in
     /// it.

@@ -5,10 +5,10 @@ using UnityEngine;
 public class CharacterDialogue : MonoBehaviour
 {
     public Vector3 DialogueOffset;
-    public List<DialogueRefObj> dialogueRefs;
+    public List<DialogueThingy> dialogueRefs;
 
 
-    private InteractableCharacter character;
+    private CharacterBrain character;
     private SpeechBubble currentBubble;
 
     private Quaternion stachedRot;
@@ -21,9 +21,9 @@ public class CharacterDialogue : MonoBehaviour
 
     void Start()
     {
-        character = GetComponent<InteractableCharacter>();
+        character = GetComponent<CharacterBrain>();
         // Overwrites whatever list was set in the Inspector with an empty one.
-        dialogueRefs = new List<DialogueRefObj>();
+        dialogueRefs = new List<DialogueThingy>();
     }
 
     public void TryOpenDialogue()

@@ -15,7 +15,7 @@ public class CharacterMoveData : MonoBehaviour
 public class CharacterMover : MonoBehaviour
 {
     List<CharacterMoveData> data;
-    InteractableCharacter character;
+    CharacterBrain character;
     NavMeshAgent agent;
     public List<CharInterestNodes> PlacesToCheckOut;
     List<CharInterestNodes> tetrisBagLocations = new List<CharInterestNodes>();      //list of landmarks left to go 
@@ -67,7 +67,7 @@ public class CharacterMover : MonoBehaviour
     {
         regular = false;
 
-        character = GetComponent<InteractableCharacter>();
+        character = GetComponent<CharacterBrain>();
         agent = GetComponent<NavMeshAgent>();
         agent.Warp(transform.position);
 
