@@ -59,7 +59,8 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed).ToArray();
 
-        static IEnumerable<MonoBehaviour> Behaviours() => Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
+        /// <summary>Unity leaves the order of scripts open; here later objects go first.</summary>
+        static IEnumerable<MonoBehaviour> Behaviours() => Live().Reverse().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
 
         static bool Ready(MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.enableCalled && mb.gameObject.activeInHierarchy && mb.enabledFrame < frame;
 

@@ -51,7 +51,8 @@ namespace UnityEngine
         public GameObject(string name = "GameObject")
         {
             this.name = name;
-            transform = (Transform)AddComponent(typeof(Transform));
+            transform = new Transform { gameObject = this };
+            components.Add(transform);
             Engine.objects.Add(this);
         }
 
