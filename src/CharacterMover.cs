@@ -73,9 +73,8 @@ public class CharacterMover : MonoBehaviour
 
         lastPos = transform.position;
         tetrisBagLocations = new List<CharInterestNodes>(PlacesToCheckOut);      //make new go to checklist
-        data = new List<CharacterMoveData>();
-        // Starts empty, so the data[id] lookup in setAgentData throws unless entries are added
-        // elsewhere.
+        // One CharacterMoveData for each form, in the order of the forms.
+        data = new List<CharacterMoveData>(GetComponents<CharacterMoveData>());
         Debug.Log(data);
         id = 0;
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Fungus;
 public class GumballMachine : InteractableItem
@@ -6,6 +7,15 @@ public class GumballMachine : InteractableItem
 
     [SerializeField]
     private Transform[] gumballs;
+
+    /// <summary>
+    /// After the remark, the machine's flowchart runs its "Start" block.
+    /// </summary>
+    public override IEnumerator Bluhh()
+    {
+        yield return StartCoroutine(base.Bluhh());
+        gumballFlochart.ExecuteIfHasBlock("Start");
+    }
 
     /// <summary>
     /// Casts two pips while interactions stay at or below the number of gumball slots.
