@@ -104,12 +104,10 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
         internal virtual Vector3 Center => transform.position;
         internal virtual float Radius => 0;
@@ -152,7 +150,7 @@ namespace UnityEngine
         public static Vector3 gravity => new Vector3(0, -9.81f, 0);
 
         internal static IEnumerable<Collider> Live(int layerMask) =>
-            Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0);
+            Object.FindObjectsOfType<Collider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0);
 
         /// <summary>The nearest collider the moving sphere touches; ones it starts inside are skipped.</summary>
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -170,7 +168,7 @@ namespace UnityEngine
                 if (t < 0 || t > maxDistance || t >= best) continue;
                 best = t;
                 var normal = (origin + direction * t - c.Center).normalized;
-                hitInfo = new RaycastHit { collider = c, distance = t, normal = normal, point = c.Center + normal * c.Radius };
+                hitInfo = new RaycastHit { collider = c, normal = normal, point = c.Center + normal * c.Radius };
             }
             return hitInfo.collider;
         }

@@ -20,8 +20,7 @@ namespace UnityEngine
         internal static bool building;
         static bool endOfFrame;
         static float fixedTime;
-        public static int frame { get; private set; }
-        public static int fixedStep { get; private set; }
+        static int frame, fixedStep;
         public static bool quitRequested { get; internal set; }
 
         /// <summary>The host registers what each build index holds.</summary>
