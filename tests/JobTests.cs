@@ -23,6 +23,10 @@ public class JobTests
         Assert.Contains("arrived", game.Output);
         game.Wait(16);
         Assert.True(Count(game.Output, "set pos") >= 2);
+        game.Wait(40);
+        Assert.Single(title.characters, c => c.gameObject.activeSelf);
+        game.Wait(185);
+        Assert.All(title.characters, c => Assert.True(c.gameObject.activeSelf));
     }
 
     [Fact]
@@ -361,5 +365,11 @@ public class JobTests
         game.Wait(0.1f);
         Assert.Equal(40, cloner.alt.fieldOfView);
         Assert.NotNull(Game.Find<SayStatic>("SayDialog"));
+        var bubble = TextboxController.instance.returnInactive();
+        bubble.gameObject.SetActive(true);
+        bubble.SetPos(new Vector3(1, 2, 3));
+        game.Wait(0.3f);
+        Assert.InRange(Vector3.Distance(new Vector3(1, 2, 3), bubble.transform.position), 0.01f, bubble.GetComponent<UIBase>().sinDist);
+        Assert.Equal(Camera.main.transform.forward, bubble.transform.forward);
     }
 }
