@@ -57,8 +57,7 @@ public class CharacterBrain : TransformableObject
     }
 
     /// <summary>
-    /// Registered in a static list that nothing here ever removes from, so destroyed brains stay in
-    /// it.
+    /// Registered in a static list until the brain is destroyed.
     /// </summary>
     public override void Awake()
     {
@@ -68,6 +67,11 @@ public class CharacterBrain : TransformableObject
         lastDest = transform.position;
         interactableList.Add(this);
         base.Awake();
+    }
+
+    void OnDestroy()
+    {
+        interactableList.Remove(this);
     }
     
     public IEnumerator Start()

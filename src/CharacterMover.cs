@@ -56,11 +56,9 @@ public class CharacterMover : MonoBehaviour
     public void Reactivate()
     {
         agent.enabled = true;
+        agent.ResetPath();
         agent.SetDestination(cachedDest);
         activated = true;
-        // ResetPath runs after SetDestination, so the agent stands still until a new destination
-        // is set.
-        agent.ResetPath();
     }
 
     void OnEnable()
@@ -98,8 +96,8 @@ public class CharacterMover : MonoBehaviour
 
     /// <summary>
     /// Releases the previous node, then draws from a shuffled bag of nodes, skipping any that
-    /// another walker has already claimed. If every node is claimed, this loops forever. An empty
-    /// PlacesToCheckOut makes the index throw.
+    /// another walker has already claimed. If every node is claimed, it takes the last one drawn. An
+    /// empty PlacesToCheckOut makes the index throw.
     /// </summary>
     public void SetNewDestination()
     {
@@ -117,7 +115,9 @@ public class CharacterMover : MonoBehaviour
             tetrisBagLocations = new List<CharInterestNodes>(PlacesToCheckOut);
         }
 
-        while (curTarget.isBeingWalkedTowards)
+        // Two rounds of the bag draw every node at least once.
+        int draws = 0;
+        while (curTarget.isBeingWalkedTowards && draws++ < 2 * PlacesToCheckOut.Count)
         {
             curTarget = tetrisBagLocations[Random.Range(0, tetrisBagLocations.Count)];
             tetrisBagLocations.Remove(curTarget);
@@ -183,9 +183,9 @@ public class CharacterMover : MonoBehaviour
             }
 
             // Speed normalised to agent.speed: moving 0.1 units in 0.02 s at speed 5 gives 1. A
-            // deltaTime of zero would divide by zero.
+            // frame with no time passing leaves it as it was.
             float speed = (transform.position - lastPos).magnitude / Time.deltaTime / agent.speed;
-            if (character.activeAnim())
+            if (character.activeAnim() && Time.deltaTime > 0)
             {
                 character.activeAnim().SetFloat("Speed", speed);
             }

@@ -46,7 +46,7 @@ public class CharacterNode : TransformNode
 
     public override void TransformFrom(TransformableObject parent)
     {
-        if(!((CharacterBrain)parent))
+        if(!(parent as CharacterBrain))
         {
             base.TransformFrom(parent);
             return;
@@ -59,7 +59,7 @@ public class CharacterNode : TransformNode
     {
         // A null parent or a non-brain parent casts to null here, so such parents get only the
         // base transform.
-        if (!((CharacterBrain)parent))
+        if (!(parent as CharacterBrain))
         {
             base.TransformTo(parent);
             return;

@@ -60,7 +60,8 @@ public class NavigationDatat : MonoBehaviour
             if(i == 2)
             {
                 Debug.Log("None of the nodes are currently available");
-                // Falls back to the previous target; on a first call this is still null.
+                // Falls back to the previous target, or on a first call to the last one drawn.
+                if (lastThingIDid == null) lastThingIDid = daThing;
                 lastThingIDid.Node.SetUnavailable();
                 return lastThingIDid;
             }

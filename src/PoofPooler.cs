@@ -11,7 +11,7 @@ public class PoofPooler : MonoBehaviour {
     GameObject SmallPoof, HumanoidPoof, LargePoof;
 
     public static PoofPooler instance;
-    List<poofTracker> Smalls, Humanoids;
+    List<poofTracker> Smalls, Humanoids, Larges = new List<poofTracker>();
     public AudioClip poofiness;
 
     int min = 2;
@@ -20,8 +20,7 @@ public class PoofPooler : MonoBehaviour {
         instance = this;
     }
     /// <summary>
-    /// There is no Large pool: DoPoof leaves Large on an empty list, so each Large puff makes a new
-    /// instance.
+    /// Large has no instances made at start: DoPoof adds them to its list as they are needed.
     /// </summary>
     GameObject returnRef(PoofType type)
     {
@@ -83,8 +82,8 @@ public class PoofPooler : MonoBehaviour {
 	IEnumerator DoPoof(PoofType type, Transform refTransform)
     {
         int id = -1;
-        // Any type without its own list falls back to this empty list.
-        List<poofTracker> targList = new List<poofTracker>();
+        // Large puffs are made as they are needed.
+        List<poofTracker> targList = Larges;
         switch (type)
         {
             case PoofType.Small:
@@ -108,6 +107,7 @@ public class PoofPooler : MonoBehaviour {
         {
             id = targList.Count;
             targList.Add(createPoofTracker(returnRef(type)));
+            targList[id].isOwned = true;
         }
         Transform poofTransform = targList[id].PoofTarg.transform;
         poofTransform.SetParent(refTransform);
@@ -117,8 +117,13 @@ public class PoofPooler : MonoBehaviour {
         yield return null;
         poofTransform.gameObject.SetActive(true);
         yield return new WaitForSeconds(1.5f);
-        // Detached again before release; if refTransform is destroyed first, the puff is destroyed
-        // with it.
+        // If refTransform was destroyed first, the puff was destroyed with it: a new one takes its place.
+        if (!poofTransform)
+        {
+            targList[id] = createPoofTracker(returnRef(type));
+            yield break;
+        }
+        // Detached again before release.
         poofTransform.gameObject.SetActive(false);
         poofTransform.SetParent(null);
         targList[id].isOwned = false;

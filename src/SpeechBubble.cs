@@ -128,8 +128,8 @@ public class SpeechBubble: Writer
             group.alpha = percent;
             yield return null;
         }
-        // The alpha is not set at the end and may stay below 1.
         transform.localScale = Vector3.one;
+        group.alpha = 1;
 
         yield return null;
 

@@ -31,7 +31,7 @@ public class TextboxController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Marks the bubble busy before handing it out; new bubbles are not marked busy.
+    /// Marks the bubble busy before handing it out.
     /// </summary>
     public SpeechBubble returnInactive()
     {
@@ -43,13 +43,14 @@ public class TextboxController : MonoBehaviour {
                 return bubbles[i];
             }
         }
-        return addedToList();
+        SpeechBubble added = addedToList();
+        added.isActive = true;
+        return added;
     }
     SpeechBubble addedToList()
     {
         GameObject temp = Instantiate(textBoxObj);
-        // This deactivates the prefab reference, not the new copy.
-        textBoxObj.SetActive(false);
+        temp.SetActive(false);
         SpeechBubble temp2 = temp.GetComponent<SpeechBubble>();
         bubbles.Add(temp2);
         return temp2;

@@ -155,8 +155,8 @@ public class WitchMover : MonoBehaviour
             runPercent = 0;
         }
 
-        // The ramp time is chosen from the running flag; a zero duration divides by zero.
-        walkPercent = Mathf.Clamp01(walkPercent + (delta * (1 / (isRunning ? walkDuration : runDuration))));
+        // The walk ramps over walkDuration; a zero duration divides by zero.
+        walkPercent = Mathf.Clamp01(walkPercent + (delta * (1 / walkDuration)));
         //has the walk finished
         if (walkPercent >= 1)
         {

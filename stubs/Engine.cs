@@ -198,7 +198,7 @@ namespace UnityEngine
                 foreach (var each in g.transform.Tree().ToArray())
                 {
                     each.destroyed = true;
-                    foreach (var c in each.components) c.destroyed = true;
+                    foreach (var c in each.components) { c.destroyed = true; if (c is MonoBehaviour m && m.awoken) Call(m, "OnDestroy"); }
                     objects.Remove(each);
                 }
             }
@@ -207,6 +207,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb.enableCalled) SetEnabled(mb, false);
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
+                if (c is MonoBehaviour m && m.awoken) Call(m, "OnDestroy");
             }
         }
 

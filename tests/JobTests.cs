@@ -84,6 +84,8 @@ public class JobTests
     {
         using var game = new Game();
         var anim = game.Witch.GetComponent<WitchAnimator>().Anim;
+        // Walking without run eases in over walkDuration, whatever runDuration is.
+        typeof(WitchMover).GetField("runDuration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(game.Witch.GetComponent<WitchMover>(), 10f);
         Input.SetAxis("Horizontal", 1);
         game.Wait(1);
         Assert.Equal(1, anim.GetFloat("Speed"));
@@ -125,6 +127,8 @@ public class JobTests
         var barrel = Game.Find<TransformableObject>("Barrel");
         var lamp = Game.Find<TransformableMaterial>("Lamp");
         var wyatt = Game.Find<CharacterBrain>("Wyatt");
+        // A character's form under a thing that is no character transforms as a plain form.
+        barrel.currentObjects[1] = barrel.currentObjects[1].gameObject.AddComponent<CharacterNode>();
         barrel.TryDoTransform();
         lamp.TryDoTransform();
         wyatt.TryDoTransform();

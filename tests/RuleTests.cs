@@ -33,6 +33,9 @@ public class ShuffleBagTests
         Assert.All(drawn, thing => Assert.False(thing.Node.isAvailable));
         Assert.Same(drawn[2], navigation.returnThingy());
         Assert.EndsWith("None of the nodes are currently available\n", game.Output);
+        var fresh = navigation.gameObject.AddComponent<NavigationDatat>();
+        fresh.thingsToDo = navigation.thingsToDo;
+        Assert.Contains(fresh.returnThingy(), navigation.thingsToDo);
     }
 
     [Fact]
@@ -49,6 +52,12 @@ public class ShuffleBagTests
             mabel.SetNewDestination();
             Assert.Equal(own.transform.position, mabel.GetComponent<NavMeshAgent>().destination);
         }
+        // More walkers than places: with every place claimed, another walker still picks one.
+        var copy = Object.Instantiate(mabel.gameObject).GetComponent<CharacterMover>();
+        var draw = new Thread(copy.SetNewDestination) { IsBackground = true };
+        draw.Start();
+        Assert.True(draw.Join(2000));
+        Assert.Contains(copy.PlacesToCheckOut, place => place.transform.position == copy.GetComponent<NavMeshAgent>().destination);
     }
 }
 
@@ -280,12 +289,12 @@ public class PoolTests
     {
         using var game = new Game();
         var puffs = Game.Field<List<PoofPooler.poofTracker>>(PoofPooler.instance, "Humanoids");
-        foreach (var name in new[] { "Barrel", "Lamp", "Signpost" })
+        foreach (var name in new[] { "Barrel", "Lamp", "Signpost", "Wyatt" })
             PoofPooler.instance.DoPoofVoid(PoofPooler.PoofType.Humanoid, Game.Find<Transform>(name));
-        Assert.Equal(3, puffs.Count);
+        Assert.Equal(4, puffs.Count);
         game.Wait(2);
         PoofPooler.instance.DoPoofVoid(PoofPooler.PoofType.Humanoid, game.Witch.transform);
-        Assert.Equal(3, puffs.Count);
+        Assert.Equal(4, puffs.Count);
 
         var pips = Game.Field<List<LegoPip>>(PipManager.instance, "pips");
         Assert.Equal(10, pips.Count);
@@ -306,7 +315,11 @@ public class PoolTests
         for (int i = 0; i < 4; i++) TextboxController.instance.returnInactive();
         Assert.Equal(4, bubbles.Count);
         TextboxController.instance.returnInactive();
-        Assert.Equal(5, bubbles.Count);
+        TextboxController.instance.returnInactive();
+        Assert.Equal(6, bubbles.Count);
+        TextboxController.instance.textBoxObj.SetActive(true);
+        Game.Call(TextboxController.instance, "Start");
+        Assert.All(Game.Field<List<SpeechBubble>>(TextboxController.instance, "bubbles"), b => Assert.False(b.gameObject.activeSelf));
     }
 }
 
