@@ -40,7 +40,7 @@ public class MagicProjectile : MonoBehaviour {
 	/// </summary>
 	IEnumerator inairAudio () {
 		if (source == null) {
-			source = GetComponent<AudioSource>() as AudioSource; ;
+			source = GetComponent<AudioSource>();
 		}
 			yield return new WaitForSeconds(spawnOffset);
 
@@ -113,7 +113,7 @@ public class MagicProjectile : MonoBehaviour {
 					// hit is used.
 					foreach(Collider col in colliders){
 						if (col.tag == "Transformable") {
-							temptransform = col.GetComponent<TransformableObject>()as TransformableObject ;
+							temptransform = col.GetComponent<TransformableObject>() ;
 							break ;
 						}
 					}
@@ -121,7 +121,7 @@ public class MagicProjectile : MonoBehaviour {
 						var normedReflection = -Vector3.Reflect (transform.forward, colliderrrr.normal);
 						transform.rotation = Quaternion.LookRotation (normedReflection);
 						curPos = colliderrrr.point ;
-						 temptransform = colliderrrr.collider.GetComponent<TransformableObject>()as TransformableObject ;
+						 temptransform = colliderrrr.collider.GetComponent<TransformableObject>() ;
 					}
 					if(temptransform){
 						temptransform.TryDoTransform ();
@@ -135,7 +135,7 @@ public class MagicProjectile : MonoBehaviour {
 					temptransform = null;
 					foreach(Collider col in colliders){
 						if (col.tag == "Transformable") {
-							temptransform = col.GetComponent<TransformableObject>()as TransformableObject ;
+							temptransform = col.GetComponent<TransformableObject>() ;
 							break ;
 						}
 					}

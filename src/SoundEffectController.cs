@@ -27,7 +27,7 @@ public class SoundEffectController : MonoBehaviour {
 	public void Start () {
 		// sources[i] matches the new component only if the list starts empty.
 		for(int i = 0 ; i < startNum ; i ++){
-			sources.Add(gameObject.AddComponent<AudioSource>() as AudioSource); 
+			sources.Add(gameObject.AddComponent<AudioSource>()); 
 						if (target ) {
 				sources[i].outputAudioMixerGroup = target ;
 			}
@@ -51,7 +51,7 @@ public class SoundEffectController : MonoBehaviour {
 				return source ;
 			}
 		}
-		AudioSource temp = gameObject.AddComponent<AudioSource>() as AudioSource;
+		AudioSource temp = gameObject.AddComponent<AudioSource>();
 		temp.outputAudioMixerGroup = target ;
 		sources.Add(temp); 
 		return temp ;

@@ -12,9 +12,9 @@ public class WitchAnimator : MonoBehaviour {
 	public float moveAnimGrav ;
 	// Use this for initialization
 	void Start () {
-		mover = GetComponent<WitchMover> () as WitchMover;
+		mover = GetComponent<WitchMover> ();
 		if (Anim == null) {
-			Anim = GetComponentInChildren<Animator> () as Animator;
+			Anim = GetComponentInChildren<Animator> ();
 		}
 	}
 	
