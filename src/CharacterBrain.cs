@@ -34,7 +34,6 @@ public class CharacterBrain : TransformableObject
     [SerializeField]
     private float characterLookAtRot = 360f;
 
-    float @var;
     public Transform lookAtTarget;
     Vector3 lastPos;
     Vector3 lastDest;

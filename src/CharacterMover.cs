@@ -135,8 +135,7 @@ public class CharacterMover : MonoBehaviour
 
     IEnumerator DoWait()
     {
-        float k = curTarget.retunDur();
-        yield return new WaitForSeconds(k);
+        yield return new WaitForSeconds(curTarget.retunDur());
         isWaiting = false;
         atDestination = false;
         SetNewDestination();

@@ -10,9 +10,7 @@ public class MoverButCapsule : WitchMover {
 	Quaternion getCapsuleRot () {
 		var dir =(transform.position - WorldCenter.position) ;
 		dir.x = 0 ;
-		var targDir = dir.normalized;
-		var targetrot = Quaternion.LookRotation (worldUp.forward,targDir );
-		return targetrot ;
+		return Quaternion.LookRotation (worldUp.forward, dir.normalized);
 	}
 
 	/// <summary>

@@ -7,7 +7,6 @@ public class MultiAxisRotation : MonoBehaviour {
     {
         public bool UseAxis;
         public float AngleSpeed;
-        float pcent;
 
         /// <summary>
         /// Returns degrees for this frame, AngleSpeed times delta time, or 0 when the axis is off.
@@ -19,8 +18,7 @@ public class MultiAxisRotation : MonoBehaviour {
                 return 0;
             }
 
-            pcent = DTime * AngleSpeed;
-            return pcent;
+            return DTime * AngleSpeed;
         }
     }
     public AxisRot X, Y, Z;

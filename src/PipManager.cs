@@ -139,7 +139,6 @@ public class PipManager : MonoBehaviour {
         pipper.gameObject.SetActive (true);
         var pipHeight = Random.Range (HeightMin, HeightMax);
         float targetTime = Time.time + pipDur;
-        var yahoty = pipper.transform;
         while (Time.time < targetTime) {
             float percent = (1 - ((targetTime - Time.time) / pipDur));
             Vector3 temppos = Vector3.Lerp (origin, target, percent);

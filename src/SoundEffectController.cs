@@ -38,8 +38,7 @@ public class SoundEffectController : MonoBehaviour {
 	
 
 	public void PlayEffect(AudioClip soundClip){
-		var tempSource = returnInactive ();
-		tempSource.PlayOneShot (soundClip);
+		returnInactive ().PlayOneShot (soundClip);
 	}
 
 	/// <summary>

@@ -150,16 +150,14 @@ public class WitchInteractor : MonoBehaviour
   {
     float lastdist = 20;
     float curDist = 1000;
-    float ang = 12123;
     InteractableItem c = null;
     foreach (InteractableItem i in InteractableItem.interactableList)
     {
       if (i != null)
       {
-        Vector3 objpos = i.transform.position;
         // Matching heights makes the distance horizontal, so a player 2 units right and 3 below an
         // item measures 2.
-        PlayerPos.y = objpos.y;
+        PlayerPos.y = i.transform.position.y;
         curDist = Vector3.Distance(i.transform.position, PlayerPos);
 
         // Each object sets its own reach through currentDist, and no object counts beyond 20
@@ -168,7 +166,6 @@ public class WitchInteractor : MonoBehaviour
         {
           if (curDist < lastdist)
           {
-            ang = Vector3.Angle((i.transform.position - PlayerPos).normalized, transform.forward);
             lastdist = curDist;
             itemDist = curDist;
             c = i;
