@@ -151,10 +151,10 @@ public class CharacterMover : MonoBehaviour
 
         agent.ResetPath();
         if(activated)
-        StartCoroutine(fuck());
+        StartCoroutine(restartPath());
     }
 
-    IEnumerator fuck()
+    IEnumerator restartPath()
     {
         agent.Warp(transform.position);
         agent.SetDestination(curTarget.transform.position);

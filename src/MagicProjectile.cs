@@ -67,7 +67,7 @@ public class MagicProjectile : MonoBehaviour {
 
 	public LayerMask collision ;
 	public float collisionRadius ;
-	RaycastHit colliderrrr;
+	RaycastHit hit;
 	private Vector3 lastpos ;
 	private Collider[] colliders ;
 	private bool sphereCast ;
@@ -77,12 +77,12 @@ public class MagicProjectile : MonoBehaviour {
 		
 		if(!dying){
 			curPos += Time.deltaTime * speed * curDir ;
-			colliderrrr = new RaycastHit () ;
+			hit = new RaycastHit () ;
 			
 			// Sweeps from the last position along transform.forward for twice this frame's travel.
 			// At speed 12 and 1/60 s, that is 0.4 units.
 			sphereCast = Physics.SphereCast (
-				lastpos, collisionRadius, transform.forward, out colliderrrr, 2*(Time.deltaTime * speed), collision)	;
+				lastpos, collisionRadius, transform.forward, out hit, 2*(Time.deltaTime * speed), collision)	;
 
 			// The overlap test at the new position catches colliders the sweep misses because it
 			// starts inside them.
@@ -90,16 +90,16 @@ public class MagicProjectile : MonoBehaviour {
 				temptransform = null;
 
 				if (sphereCast  || colliders.Length > 0) {
-					Debug.Log("Cast Sphere: " + sphereCast.ToString() + (colliderrrr.collider ? colliderrrr.collider.name : "") + "Overlap Sphere: " + (colliders.Length != 0).ToString());
+					Debug.Log("Cast Sphere: " + sphereCast.ToString() + (hit.collider ? hit.collider.name : "") + "Overlap Sphere: " + (colliders.Length != 0).ToString());
 				}
 			
 			if (sphereCast ) {
 				if (colliders.Length == 0) {
-					var normedReflection = -Vector3.Reflect (transform.forward, colliderrrr.normal);
+					var normedReflection = -Vector3.Reflect (transform.forward, hit.normal);
 					transform.rotation = Quaternion.LookRotation (normedReflection);
-					curPos = colliderrrr.point ;
+					curPos = hit.point ;
 					temptransform = null;
-					temptransform = colliderrrr.collider.GetComponent<TransformableObject>  ();
+					temptransform = hit.collider.GetComponent<TransformableObject>  ();
 					if(temptransform){
 						temptransform.TryDoTransform ();
 					}else{
@@ -118,10 +118,10 @@ public class MagicProjectile : MonoBehaviour {
 						}
 					}
 					if (temptransform == null) {
-						var normedReflection = -Vector3.Reflect (transform.forward, colliderrrr.normal);
+						var normedReflection = -Vector3.Reflect (transform.forward, hit.normal);
 						transform.rotation = Quaternion.LookRotation (normedReflection);
-						curPos = colliderrrr.point ;
-						 temptransform = colliderrrr.collider.GetComponent<TransformableObject>() ;
+						curPos = hit.point ;
+						 temptransform = hit.collider.GetComponent<TransformableObject>() ;
 					}
 					if(temptransform){
 						temptransform.TryDoTransform ();
