@@ -65,7 +65,7 @@ public class PoofPooler : MonoBehaviour {
         }
         //Small
         Smalls = new List<poofTracker>();
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < min; i++)
         {
             Smalls.Add(createPoofTracker(returnRef(PoofType.Small)));
         }
